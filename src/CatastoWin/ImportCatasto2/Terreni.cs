@@ -281,7 +281,7 @@ namespace ImportCatasto2
                     string TIPORECORD = lineArray[5];
 
 
-                    return "insert into [CT_Porzioni] values ('" + Quote(IDCOM) + "','" + Quote(SEZIONE) + "','T','" + Quote(PROGRESSIVO) + "','" + Quote(TIPORECORD) + "','" + Quote(lineArray[5]) + "','" + Quote(lineArray[6]) + "','" + Quote(lineArray[7]) + "'," + Number(Utils.GetNullInt(lineArray[8]).Replace(",", ".")) + ",'" + Quote(lineArray[9]) + "','" + Quote(lineArray[10] + lineArray[11]) + "')";
+                    return "insert into [CT_Porzioni] values ('" + Quote(IDCOM) + "','" + Quote(SEZIONE) + "','T','" + Quote(PROGRESSIVO) + "','" + Quote(TIPORECORD) + "','" + Quote(idimm) + "','" + Quote(lineArray[6]) + "','" + Quote(lineArray[7]) + "'," + Number(Utils.GetNullInt(lineArray[8]).Replace(",", ".")) + ",'" + Quote(lineArray[9]) + "','" + Quote(lineArray[10] + lineArray[11]) + "')";
                 }
                 else
                 {
