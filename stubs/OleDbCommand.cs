@@ -41,12 +41,13 @@ namespace System.Data.OleDb
             if (CommandType == CommandType.StoredProcedure)
             {
                 // la query salvata: il suo testo e' nella tabella MSysQueries
-                sql = (string)Comando("SELECT Testo FROM MSysQueries WHERE Nome = ?", CommandText).ExecuteScalar()
-                    ?? throw new InvalidOperationException("Query salvata non trovata: " + CommandText);
+                using (SqliteCommand lettura = Comando("SELECT Testo FROM MSysQueries WHERE Nome = ?", CommandText))
+                    sql = (string)lettura.ExecuteScalar() ?? throw new InvalidOperationException("Query salvata non trovata: " + CommandText);
             }
             else if (procedura.Success)
             {
-                Comando("CREATE TABLE IF NOT EXISTS MSysQueries (Nome TEXT PRIMARY KEY, Testo TEXT)").ExecuteNonQuery();
+                using (SqliteCommand tabella = Comando("CREATE TABLE IF NOT EXISTS MSysQueries (Nome TEXT PRIMARY KEY, Testo TEXT)"))
+                    tabella.ExecuteNonQuery();
                 return Comando("INSERT INTO MSysQueries (Nome, Testo) VALUES (?, ?)", procedura.Groups[1].Value, procedura.Groups[2].Value);
             }
             return Comando(InSqlite(sql), Parameters.ToArray());
