@@ -63,14 +63,14 @@ namespace ImportCatasto2
         {
             try
             {
-                object[] cArgs = { connectionString, "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\\tempdb.mdb;Jet OLEDB:Engine Type=5" };
+                string tempdb = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(mdwfilename)), Guid.NewGuid().ToString("N") + ".mdb");
+                object[] cArgs = { connectionString, "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + tempdb + ";Jet OLEDB:Engine Type=5" };
 
                 Type oJetEng = Type.GetTypeFromProgID("JRO.JetEngine");
                 Object oInstance = Activator.CreateInstance(oJetEng);
                 oInstance.GetType().InvokeMember("CompactDatabase", BindingFlags.InvokeMethod, null, oInstance, cArgs);
 
-                System.IO.File.Delete(mdwfilename);
-                System.IO.File.Move("C:\\tempdb.mdb", mdwfilename);
+                System.IO.File.Replace(tempdb, mdwfilename, null);
 
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(oInstance);
                 oInstance = null;
