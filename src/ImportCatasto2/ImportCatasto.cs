@@ -157,6 +157,20 @@ namespace ImportCatasto2
             using (StreamReader reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream("ImportCatasto2.sql")))
                 modello = reader.ReadToEnd();
 
+            // il file .mdb vuoto, che Jet non crea aprendolo (dove ADOX manca, il provider lo crea all'apertura)
+            try
+            {
+                Type oCatalogo = Type.GetTypeFromProgID("ADOX.Catalog");
+                Object oInstance = Activator.CreateInstance(oCatalogo);
+                Object oConnessione = oInstance.GetType().InvokeMember("Create", BindingFlags.InvokeMethod, null, oInstance, new object[] { Provider + DBPath + ";Jet OLEDB:Engine Type=5" });
+                oConnessione.GetType().InvokeMember("Close", BindingFlags.InvokeMethod, null, oConnessione, null);
+                Marshal.ReleaseComObject(oInstance);
+            }
+            catch (Exception ex)
+            {
+                DBUtils.LogError(DBPath, "Problema di Creazione DB : " + ex.Message);
+            }
+
             OleDbConnection conn = new OleDbConnection(Provider + DBPath);
             conn.Open();
             try
