@@ -61,11 +61,11 @@ namespace System.Data.OleDb
             return command;
         }
 
-        // L'SQL di Jet con le parole di SQLite, fuori dai letterali: solo i modelli di LIKE cambiano dentro.
+        // L'SQL di Jet con le parole di SQLite, fuori dai letterali e dai nomi fra []: solo i modelli di LIKE cambiano dentro.
         internal static string InSqlite(string jet)
         {
             List<string> letterali = new List<string>();
-            string sql = Regex.Replace(jet, "'(?:[^']|'')*'", m => { letterali.Add(m.Value); return "\u0001" + (letterali.Count - 1) + "\u0002"; });
+            string sql = Regex.Replace(jet, @"\[[^\]]*\]|'(?:[^']|'')*'", m => { letterali.Add(m.Value); return "\u0001" + (letterali.Count - 1) + "\u0002"; });
             sql = Regex.Replace(sql, @"\bLIKE\s*\u0001(\d+)\u0002", m =>
             {
                 int n = int.Parse(m.Groups[1].Value);

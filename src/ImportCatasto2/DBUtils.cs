@@ -205,13 +205,13 @@ namespace ImportCatasto2
                 //CREAZIONE DELLA TABELLA CS_URBANO_DATI_Xxx
                 //******************************************
 
-                command.CommandText = "SELECT CT_Urbano.Progressivo, CT_Urbano.idimm, CT_Urbano.PT, CT_Urbano.FoglioOK, CT_Urbano.MappaleOK, CT_Urbano.subalterno, CT_Urbano.idcom, CT_Urbano.categoria, CT_Urbano.classe, CT_Urbano.consistenzaUdM, [MappaleOK] & ',' & Format([FoglioOK],'0000') & ',' & [idcom] AS KeyValues INTO CS_Urbano_Dati_" + nomecomune + " FROM CT_Urbano WHERE (((CT_Urbano.PT)<>'soppresso') AND ((CT_Urbano.categoria) IS NOT NULL AND (CT_Urbano.categoria)<>''))";
+                command.CommandText = "SELECT CT_Urbano.Progressivo, CT_Urbano.idimm, CT_Urbano.PT, CT_Urbano.FoglioOK, CT_Urbano.MappaleOK, CT_Urbano.subalterno, CT_Urbano.idcom, CT_Urbano.categoria, CT_Urbano.classe, CT_Urbano.consistenzaUdM, [MappaleOK] & ',' & Format([FoglioOK],'0000') & ',' & [idcom] AS KeyValues INTO [CS_Urbano_Dati_" + nomecomune + "] FROM CT_Urbano WHERE (((CT_Urbano.PT)<>'soppresso') AND ((CT_Urbano.categoria) IS NOT NULL AND (CT_Urbano.categoria)<>''))";
                 command.ExecuteNonQuery();
 
                 command.CommandText = "INSERT INTO MaxProgTerr SELECT CT_Terreni.idcom, CT_Terreni.MappaleOK, CT_Terreni.FoglioOK, Max(CT_Terreni.progressivo) AS MaxDiprogressivo, CT_Terreni.subalterno,CT_Terreni.idter  FROM CT_Terreni GROUP BY CT_Terreni.idcom, CT_Terreni.MappaleOK, CT_Terreni.FoglioOK, CT_Terreni.subalterno,CT_Terreni.idter";
                 command.ExecuteNonQuery();
 
-                command.CommandText = "SELECT CT_Terreni.idcom, CT_Terreni.FoglioOK, CT_Terreni.MappaleOK, CT_Terreni.progressivo, CT_Terreni.coltura AS categoria, [CT_Terreni].[MappaleOK] & ',' & [CT_Terreni].[FoglioOK] & ',' & [CT_Terreni].[idcom] AS KeyValues INTO CS_Urbano_Dati_" + nomecomune + "_T FROM MaxProgTerr INNER JOIN CT_Terreni ON (MaxProgTerr.MaxDiprogressivo = CT_Terreni.progressivo) AND (MaxProgTerr.idter = CT_Terreni.idter) WHERE (((CT_Terreni.coltura)='282' OR (CT_Terreni.coltura)='279' OR (CT_Terreni.coltura)='278' OR (CT_Terreni.coltura)='283' OR (CT_Terreni.coltura)='281'))";
+                command.CommandText = "SELECT CT_Terreni.idcom, CT_Terreni.FoglioOK, CT_Terreni.MappaleOK, CT_Terreni.progressivo, CT_Terreni.coltura AS categoria, [CT_Terreni].[MappaleOK] & ',' & [CT_Terreni].[FoglioOK] & ',' & [CT_Terreni].[idcom] AS KeyValues INTO [CS_Urbano_Dati_" + nomecomune + "_T] FROM MaxProgTerr INNER JOIN CT_Terreni ON (MaxProgTerr.MaxDiprogressivo = CT_Terreni.progressivo) AND (MaxProgTerr.idter = CT_Terreni.idter) WHERE (((CT_Terreni.coltura)='282' OR (CT_Terreni.coltura)='279' OR (CT_Terreni.coltura)='278' OR (CT_Terreni.coltura)='283' OR (CT_Terreni.coltura)='281'))";
                 command.ExecuteNonQuery();
 
 

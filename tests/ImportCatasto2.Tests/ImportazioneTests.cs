@@ -88,14 +88,14 @@ namespace ImportCatasto2.Tests
         public void ImportazioneCompleta_TabelleDelComuneEOpzioni()
         {
             ImportCatasto.CreaDatabase(DBPath);
-            Leggi("INSERT INTO [$Codice_Comune] (CODICE, COMUNE) VALUES ('A123', 'ESEMPIO')");
+            Leggi("INSERT INTO [$Codice_Comune] (CODICE, COMUNE) VALUES ('A123', 'SANT''ANNA D''ESEMPIO')");
 
             using (ImportCatasto dialogo = Importa(DBPath, Dati("comune.ter"), Dati("comune.fab")))
                 Assert.Equal(DialogResult.OK, dialogo.DialogResult);
 
             Assert.Equal("A02 0000123|A02 0000123", Leggi("SELECT group_concat(categoria||' '||PT, '|') FROM CT_Urbano"));
-            Assert.Equal("34,0012,A123|35,0012,A123", Leggi("SELECT group_concat(KeyValues, '|') FROM CS_Urbano_Dati_ESEMPIO"));
-            Assert.Equal("34,0012,A123 282", Leggi("SELECT KeyValues||' '||categoria FROM CS_Urbano_Dati_ESEMPIO_T"));
+            Assert.Equal("34,0012,A123|35,0012,A123", Leggi("SELECT group_concat(KeyValues, '|') FROM [CS_Urbano_Dati_SANT'ANNA D'ESEMPIO]"));
+            Assert.Equal("34,0012,A123 282", Leggi("SELECT KeyValues||' '||categoria FROM [CS_Urbano_Dati_SANT'ANNA D'ESEMPIO_T]"));
             Assert.Equal("Catasto|C01|Particelle", Leggi("SELECT group_concat(OptValue, '|') FROM [$$Options]"));
             Assert.DoesNotContain("Errore del Software", Log());
         }
