@@ -205,7 +205,7 @@ namespace ImportCatasto2
                 //CREAZIONE DELLA TABELLA CS_URBANO_DATI_Xxx
                 //******************************************
 
-                command.CommandText = "SELECT CT_Urbano.Progressivo, CT_Urbano.idimm, CT_Urbano.PT, CT_Urbano.FoglioOK, CT_Urbano.MappaleOK, CT_Urbano.subalterno, CT_Urbano.idcom, CT_Urbano.categoria, CT_Urbano.classe, CT_Urbano.consistenzaUdM, [MappaleOK] & ',' & Format([FoglioOK],'0000') & ',' & [idcom] AS KeyValues INTO [CS_Urbano_Dati_" + nomecomune + "] FROM CT_Urbano WHERE (((CT_Urbano.PT)<>'soppresso') AND ((CT_Urbano.categoria) IS NOT NULL AND (CT_Urbano.categoria)<>''))";
+                command.CommandText = "SELECT CT_Urbano.Progressivo, CT_Urbano.idimm, CT_Urbano.PT, CT_Urbano.FoglioOK, CT_Urbano.MappaleOK, CT_Urbano.subalterno, CT_Urbano.idcom, CT_Urbano.categoria, CT_Urbano.classe, CT_Urbano.consistenzaUdM, [MappaleOK] & ',' & Format([FoglioOK],'0000') & ',' & [idcom] AS KeyValues INTO [CS_Urbano_Dati_" + nomecomune + "] FROM CT_Urbano WHERE (((CT_Urbano.PT)<>'C - soppresso ') AND ((CT_Urbano.categoria) IS NOT NULL AND (CT_Urbano.categoria)<>''))";
                 command.ExecuteNonQuery();
 
                 command.CommandText = "INSERT INTO MaxProgTerr SELECT CT_Terreni.idcom, CT_Terreni.MappaleOK, CT_Terreni.FoglioOK, Max(CT_Terreni.progressivo) AS MaxDiprogressivo, CT_Terreni.subalterno,CT_Terreni.idter  FROM CT_Terreni GROUP BY CT_Terreni.idcom, CT_Terreni.MappaleOK, CT_Terreni.FoglioOK, CT_Terreni.subalterno,CT_Terreni.idter";

@@ -81,7 +81,7 @@ namespace ImportCatasto2.Tests
             Assert.Equal("VIA ROMA 10", Leggi("SELECT toponimo||' '||indirizzo||' '||civico1 FROM CT_Immobili_Indirizzi"));
             Assert.Equal("0012 2", Leggi("SELECT foglio||' '||subalterno FROM CT_Utilita_Comuni"));
             Assert.Equal("123", Leggi("SELECT partitaiscrizione FROM CT_Riserve"));
-            Assert.Equal("12 34 3 1|12 35 1 1", Leggi("SELECT group_concat(foglio||' '||MappaleOK||' '||subalterno||' '||graffato, '|') FROM CT_Immobili_Identificativi"));
+            Assert.Equal("12 34 3 1|12 35 1 1|12 36 1 0", Leggi("SELECT group_concat(foglio||' '||MappaleOK||' '||subalterno||' '||graffato, '|') FROM CT_Immobili_Identificativi"));
         }
 
         [Fact]
@@ -93,7 +93,7 @@ namespace ImportCatasto2.Tests
             using (ImportCatasto dialogo = Importa(DBPath, Dati("comune.ter"), Dati("comune.fab")))
                 Assert.Equal(DialogResult.OK, dialogo.DialogResult);
 
-            Assert.Equal("A02 0000123|A02 0000123", Leggi("SELECT group_concat(categoria||' '||PT, '|') FROM CT_Urbano"));
+            Assert.Equal("A02 0000123|A02 0000123|A03 C - soppresso ", Leggi("SELECT group_concat(categoria||' '||PT, '|') FROM CT_Urbano"));
             Assert.Equal("34,0012,A123|35,0012,A123", Leggi("SELECT group_concat(KeyValues, '|') FROM [CS_Urbano_Dati_SANT'ANNA D'ESEMPIO]"));
             Assert.Equal("34,0012,A123 282", Leggi("SELECT KeyValues||' '||categoria FROM [CS_Urbano_Dati_SANT'ANNA D'ESEMPIO_T]"));
             Assert.Equal("Catasto|C01|Particelle", Leggi("SELECT group_concat(OptValue, '|') FROM [$$Options]"));
