@@ -148,7 +148,7 @@ namespace ImportCatasto2
                         string PROGRESSIVO = lineArray[4];
                         string TIPORECORD = lineArray[5];
                         string ANNONOTA = lineArray[9];
-                        string DATAEFFICACIA = "#" + Utils.FormatDate(lineArray[15]) + "#";
+                        string DATAEFFICACIA = "#" + DateLiteral(Utils.FormatDate(lineArray[15])) + "#";
                         if (DATAEFFICACIA == "##")
                             DATAEFFICACIA = "NULL";
                         if (ANNONOTA != "")
@@ -180,8 +180,8 @@ namespace ImportCatasto2
                         myBuilder.Append(Number(Utils.GetNullInt(lineArray[11])) + ",");
                         myBuilder.Append(Number(Utils.GetNullInt(lineArray[12])) + ",");
                         myBuilder.Append(Number(Utils.GetNullInt(lineArray[13])) + ",'");
-                        myBuilder.Append(Quote(lineArray[14]) + "','");
-                        myBuilder.Append(Quote(DATAEFFICACIA) + "','");
+                        myBuilder.Append(Quote(lineArray[14]) + "',");
+                        myBuilder.Append(DATAEFFICACIA + ",'");
                         myBuilder.Append(Quote(lineArray[16]) + "','");
                         myBuilder.Append(Quote(lineArray[17]) + "','");
                         myBuilder.Append(Quote(lineArray[18]) + "','");
