@@ -121,7 +121,7 @@ namespace ImportCatasto2
                 command.CommandText = "UPDATE CT_Terreni SET CT_Terreni.foglio =  IIf (Len([foglio])=3, '0' & [foglio],[foglio])";
                 command.ExecuteNonQuery();
 
-                command.CommandText = "UPDATE CT_terreni SET CT_terreni.Sup = ([ha]*10000)+([a]*100)+([ca]),CT_terreni.MappaleOK = Trim(Str(Val([mappale])))";
+                command.CommandText = "UPDATE CT_terreni SET CT_terreni.Sup = IIf([ha] Is Null, [Sup], ([ha]*10000)+([a]*100)+([ca])),CT_terreni.MappaleOK = Trim(Str(Val([mappale])))";
                 command.ExecuteNonQuery();
 
                 command.CommandText = "UPDATE CT_Proprieta SET DATAVALIDITA=#01/01/1000# WHERE datavalidita IS NULL";

@@ -69,7 +69,7 @@ namespace ImportCatasto2.Tests
         {
             using (Importa(DBPath, Dati("comune.par"), "", true)) { }
 
-            Assert.Equal("2001 0007 89 1.5", Leggi("SELECT IDTER||' '||FOGLIOOK||' '||MAPPALEOK||' '||REDDDOMEURO FROM CT_Terreni"));
+            Assert.Equal("2001 0007 89 1.5 1500", Leggi("SELECT IDTER||' '||FOGLIOOK||' '||MAPPALEOK||' '||REDDDOMEURO||' '||SUP FROM CT_Terreni"));
             Assert.Equal("'01/01/2000'|NULL", Leggi("SELECT group_concat(quote(DATAEFFICACIA), '|') FROM CT_Terreni"));
         }
 
