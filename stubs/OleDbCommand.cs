@@ -76,7 +76,7 @@ namespace System.Data.OleDb
             sql = Regex.Replace(sql, @"^\s*SELECT\s+(.*?)\s+INTO\s+(\S+)\s+FROM\s", "CREATE TABLE $2 AS SELECT $1 FROM ", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             sql = Regex.Replace(sql, @"^\s*UPDATE\s+(\S+)\s+INNER\s+JOIN\s+(\S+)\s+ON\s+(.*?)\s+SET\s+(.*)$", "UPDATE $2 SET $4 FROM $1 WHERE $3", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (Regex.IsMatch(sql, @"^\s*UPDATE\s", RegexOptions.IgnoreCase))
-                sql = Regex.Replace(sql, @"(\bSET\s+|,\s*)[\w\[\]]+\.(?=[\w\[\]]+\s*=)", "$1", RegexOptions.IgnoreCase);
+                sql = Regex.Replace(sql, @"(\bSET\s+|,\s*)(?:\w+|\u0001\d+\u0002)\.(?=(?:\w+|\u0001\d+\u0002)\s*=)", "$1", RegexOptions.IgnoreCase);
             return Regex.Replace(sql, "\u0001(\\d+)\u0002", m => letterali[int.Parse(m.Groups[1].Value)]);
         }
     }
