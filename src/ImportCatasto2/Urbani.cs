@@ -152,7 +152,7 @@ namespace ImportCatasto2
                     string foglio = Utils.TrimInitialZeros(lineArray[7].Trim());
                     string mappale = Utils.TrimInitialZeros(lineArray[8].Trim());
 
-                    if ((foglio.Contains("*")) || foglio.Contains(System.Convert.ToChar(92).ToString())|| (foglio.Contains(",")) || (mappale.Contains("*")) || mappale.Contains(System.Convert.ToChar(92).ToString()) || (mappale.Contains(",")))
+                    if ((foglio.Contains("*")) || foglio.Contains("\\")|| (foglio.Contains(",")) || (mappale.Contains("*")) || mappale.Contains("\\") || (mappale.Contains(",")))
                     {
                         returnvalues = new string[1];
                         DBUtils.LogError(DBPath, "File Urbani" + fileName.Substring(0, fileName.Length - 3) + "fab, Riga " + number + ": Carratteri non Validi presenti nei Campi FoglioOK o MappaleOK");

@@ -53,8 +53,8 @@ namespace ImportCatasto2
                 {
                     string temp_FoglioOK = Utils.TrimInitialZeros(lineArray[6].Trim());
                     string temp_MappaleOK = Utils.TrimInitialZeros(lineArray[7].Trim());
-                    if (temp_FoglioOK.Contains("*") || temp_FoglioOK.Contains(System.Convert.ToChar(92).ToString()) || temp_FoglioOK.Contains(",") ||
-                        temp_MappaleOK.Contains("*") || temp_MappaleOK.Contains(System.Convert.ToChar(92).ToString()) || temp_MappaleOK.Contains(","))
+                    if (temp_FoglioOK.Contains("*") || temp_FoglioOK.Contains("\\") || temp_FoglioOK.Contains(",") ||
+                        temp_MappaleOK.Contains("*") || temp_MappaleOK.Contains("\\") || temp_MappaleOK.Contains(","))
                     {
                         if (Trentino == false)
                         {
