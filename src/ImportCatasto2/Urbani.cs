@@ -200,8 +200,7 @@ namespace ImportCatasto2
 
                                 if (SUBALTERNO != "")
                                 {
-                                    short subalternoInt = System.Convert.ToInt16(SUBALTERNO);
-                                    SUBALTERNO = subalternoInt.ToString();
+                                    SUBALTERNO = System.Convert.ToInt16(SUBALTERNO).ToString();
                                 }
 
                                 returnvalues[Numero] = "INSERT INTO [CT_Immobili_Identificativi_tmp] (idcom, FoglioOK, MappaleOK, sezione, idimm, tipoimm, progressivo, tiporecord, sezione_urbana, foglio, numero, denominatore, subalterno, edificialita,graffato) values ('" +
@@ -235,8 +234,7 @@ namespace ImportCatasto2
 
                             if (SUBALTERNO != "")
                             {
-                                short subalternoInt = System.Convert.ToInt16(SUBALTERNO);
-                                SUBALTERNO = subalternoInt.ToString();
+                                SUBALTERNO = System.Convert.ToInt16(SUBALTERNO).ToString();
                             }
 
 
@@ -351,8 +349,7 @@ namespace ImportCatasto2
                     string docfab = lineArray[10];
                     if (docfab != "")
                     {
-                        short subalternoInt = System.Convert.ToInt16(docfab);
-                        docfab = subalternoInt.ToString();
+                        docfab = System.Convert.ToInt16(docfab).ToString();
                     }
                     returnvalues = new string[1];
                     returnvalues[0] = "INSERT INTO [CT_Utilita_Comuni] (idcom, sezione, idimm, tipoimm, progressivo, tiporecord, sezioneurbana, foglio, numero, denominatore, subalterno) values ('" +

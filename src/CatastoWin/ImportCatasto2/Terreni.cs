@@ -87,8 +87,7 @@ namespace ImportCatasto2
                         string ANNONOTA = lineArray[9];
                         if (ANNONOTA != "")
                         {
-                            short itemp = Convert.ToInt16(ANNONOTA);
-                            ANNONOTA = itemp.ToString();
+                            ANNONOTA = Convert.ToInt16(ANNONOTA).ToString();
                         }
 
                         temp_FoglioOK = Utils.formatWithNDigits(temp_FoglioOK, Convert.ToInt16(UpDownValue));
@@ -153,8 +152,7 @@ namespace ImportCatasto2
                             DATAEFFICACIA = "NULL";
                         if (ANNONOTA != "")
                         {
-                            short itemp = Convert.ToInt16(ANNONOTA);
-                            ANNONOTA = itemp.ToString();
+                            ANNONOTA = Convert.ToInt16(ANNONOTA).ToString();
                         }
 
                         temp_FoglioOK = Utils.formatWithNDigits(temp_FoglioOK, Convert.ToInt16(UpDownValue));
