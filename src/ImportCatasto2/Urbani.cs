@@ -346,10 +346,10 @@ namespace ImportCatasto2
                     string tipoimm = lineArray[3];
                     string codiceserie = lineArray[4];
                     string codiceprogressivo = lineArray[5];
-                    string docfab = lineArray[10];
-                    if (docfab != "")
+                    string subalterno = lineArray[10];
+                    if (subalterno != "")
                     {
-                        docfab = System.Convert.ToInt16(docfab).ToString();
+                        subalterno = System.Convert.ToInt16(subalterno).ToString();
                     }
                     returnvalues = new string[1];
                     returnvalues[0] = "INSERT INTO [CT_Utilita_Comuni] (idcom, sezione, idimm, tipoimm, progressivo, tiporecord, sezioneurbana, foglio, numero, denominatore, subalterno) values ('" +
@@ -363,7 +363,7 @@ namespace ImportCatasto2
                         SqlText(Utils.formatWithNDigits(lineArray[7], System.Convert.ToInt16(UpDownValue))) + "','" +
                         SqlText(lineArray[8]) + "','" +
                         SqlText(lineArray[9]) + "'," +
-                        Utils.GetNullInt(docfab)  + ")";
+                        Utils.GetNullInt(subalterno)  + ")";
 
                 
 
