@@ -289,13 +289,6 @@ namespace ImportCatasto2
             {
                 if (lineArray.Length >= 11)
                 {
-                    string idcom = Utils.NoEmpty(lineArray[0]);
-                    string sezione = lineArray[1];
-                    string idimm = Utils.NoEmpty(lineArray[2]);
-                    string tipoimm = lineArray[3];
-                    string codiceserie = lineArray[4];
-                    string codiceprogressivo = lineArray[5];
-
                     returnvalues = new string[1];
                     returnvalues[0] = "INSERT INTO [CT_Immobili_Indirizzi] (idcom, sezione, idimm, tipoimm, progressivo, tiporecord, toponimo, indirizzo, civico1, civico2, civico3) values ('" +
                         SqlText(Utils.NoEmpty(lineArray[0])) + "','" +

@@ -274,7 +274,6 @@ namespace ImportCatasto2
                     string IDCOM = Utils.NoEmpty(lineArray[0]);
                     string SEZIONE = lineArray[1];
                     string idimm = Utils.NoEmpty(lineArray[2]);
-                    string subalterno = lineArray[3];
                     string PROGRESSIVO = lineArray[4];
                     string TIPORECORD = lineArray[5];
 
