@@ -43,10 +43,6 @@ namespace ImportCatasto2
                 int numFinalCols = 40;
                 if (Trentino)
                 { numFinalCols = 32; }
-                else
-                {
-                    numFinalCols = 40;
-                }
 
 
                 if (lineArray.Length >= numFinalCols)
@@ -92,7 +88,7 @@ namespace ImportCatasto2
 
                         temp_FoglioOK = Utils.formatWithNDigits(temp_FoglioOK, Convert.ToInt16(UpDownValue));
                         /// Query
-                        myBuilder.Append("INSERT INTO " + "[CT_Terreni] VALUES ('");
+                        myBuilder.Append("INSERT INTO [CT_Terreni] VALUES ('");
                         myBuilder.Append(Quote(IDCOM) + "','");
                         myBuilder.Append(Quote(temp_FoglioOK) + "','");
                         myBuilder.Append(Quote(temp_MappaleOK) + "','");
