@@ -59,25 +59,25 @@ namespace ImportCatasto2
 
             }
          }
-        public static void CompattaDB(string connectionString, string mdwfilename)
+        public static void CompattaDB(string connectionString, string DBPath)
         {
             try
             {
-                string tempdb = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(mdwfilename)), Guid.NewGuid().ToString("N") + ".mdb");
+                string tempdb = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(DBPath)), Guid.NewGuid().ToString("N") + ".mdb");
                 object[] cArgs = { connectionString, "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + tempdb + ";Jet OLEDB:Engine Type=5" };
 
                 Type oJetEng = Type.GetTypeFromProgID("JRO.JetEngine");
                 Object oInstance = Activator.CreateInstance(oJetEng);
                 oInstance.GetType().InvokeMember("CompactDatabase", BindingFlags.InvokeMethod, null, oInstance, cArgs);
 
-                System.IO.File.Replace(tempdb, mdwfilename, null);
+                System.IO.File.Replace(tempdb, DBPath, null);
 
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(oInstance);
                 oInstance = null;
             }
             catch (Exception ex)
             {
-                DBUtils.LogError(mdwfilename, "Problema di Compattazione DB : " + ex.Message);
+                DBUtils.LogError(DBPath, "Problema di Compattazione DB : " + ex.Message);
 
             }
         }
