@@ -83,13 +83,9 @@ namespace ImportCatasto2
         }
             public static void LogError(string DBPath, string errorCode)
         {
-            FileStream stream = null;
-            StreamWriter writer = null;
+            FileStream stream = new FileStream((DBPath.Substring(0, DBPath.Length - 3) + "log"), FileMode.Append);
 
-
-            stream = new FileStream((DBPath.Substring(0, DBPath.Length - 3) + "log"), FileMode.Append);
-
-            writer = new StreamWriter(stream);
+            StreamWriter writer = new StreamWriter(stream);
             writer.WriteLine(errorCode);
             writer.Flush();
             writer.Close();

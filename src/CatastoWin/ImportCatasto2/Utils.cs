@@ -159,12 +159,10 @@ namespace ImportCatasto2
 
         public static string GetNullInt(string param)
         {
-            {
-                if (param.Trim() == "")
-                    return "null";
+            if (param.Trim() == "")
+                return "null";
 
-                return param;
-            }
+            return param;
         }
 
  
